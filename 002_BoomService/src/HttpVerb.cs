@@ -1,0 +1,10 @@
+namespace BoomService
+{
+    public enum HttpVerb
+    {
+        GET,
+        POST,
+        PUT,
+        DELETE
+    }
+}
