@@ -99,7 +99,7 @@ namespace BoomService
             webMove.UserID.Telephone = user.Telephone;
             webMove.UserID.Username = user.Username;
             webMove.ActionID = new WebAction();
-            Models.Action action = actionDao.GetActionById(move.Action_ID);
+            Action action = actionDao.GetActionById(move.Action_ID);
             webMove.ActionID.Id = action.ID;
             webMove.ActionID.Name = action.Name;
             webMove.ActionID.DestinationID = parseWarehouse(action.Destination_ID);
