@@ -281,8 +281,9 @@ namespace BoomService {
                 } else writer.Write(item.Inserted_date, NpgsqlTypes.NpgsqlDbType.Date);
             }
             try {
-                // Closing completes the COPY. A failure here is only logged, so the caller cannot
-                // tell whether the rows were stored.
+                // Complete commits the COPY; Close without it rolls the rows back. A failure here
+                // is only logged, so the caller cannot tell whether the rows were stored.
+                writer.Complete();
                 writer.Close();
             } catch (Exception e) { Console.WriteLine(e.GetBaseException()); }
         }

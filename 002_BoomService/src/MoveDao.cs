@@ -74,8 +74,8 @@ namespace BoomService {
         /// <param name="items">Lista ruchów do wpisania</param>
         public void insertBatch(List<Move> items) {
             try {
-                // Any exception, including a null writer, is only logged. Close is then never
-                // reached, so the COPY is not completed.
+                // Any exception, including a null writer, is only logged. Complete is then never
+                // reached, so the COPY is not committed.
                 var writer = _dtbMaster.BatchWrite(writeBatch);
                 foreach (Move item in items) {
                     writer.StartRow();
@@ -86,6 +86,7 @@ namespace BoomService {
                     writer.Write(item.Action_ID);
                     writer.Write(item.User_ID);
                 }
+                writer.Complete();
                 writer.Close();
             } catch (Exception e) { Console.WriteLine(e.GetBaseException()); }
         }
