@@ -12,6 +12,18 @@ using System.Windows.Input;
 namespace BoomReaderWPF
 {
     /// <summary>
+    /// Interaction logic for WarehouseViewer.xaml: the stock viewer tab.
+    /// </summary>
+    public partial class WarehouseViewer : UserControl
+    {
+        public WarehouseViewer()
+        {
+            InitializeComponent();
+            DataContext = new WarehouseViewerVievModel();
+        }
+    }
+
+    /// <summary>
     /// Backs the warehouse viewer: picking a store loads its stock, picking a stock row loads that
     /// item's moves, and the print command prints the loaded stock.
     /// </summary>

@@ -254,6 +254,7 @@ namespace BoomReaderWPF
 
             MoveDao moveDao = new MoveDao();
             moveDao.insertBatch(PrepareListMove(items, action.ID));
+            Items.Clear();
             UpperVisible = true;
 
         }

@@ -276,8 +276,10 @@ namespace BoomReaderWPF.Handlers.Dao
             }
             try
             {
-                // Close completes the COPY. An error raised here is written to the console and not
-                // rethrown. Errors raised while writing rows propagate to the caller.
+                // Complete commits the COPY; Close without it rolls the rows back. An error raised
+                // here is written to the console and not rethrown. Errors raised while writing
+                // rows propagate to the caller.
+                writer.Complete();
                 writer.Close();
             }
             catch (Exception e)

@@ -116,6 +116,7 @@ namespace BoomReaderWPF.Handlers.Dao
                     writer.Write(item.User_ID);
                 }
 
+                writer.Complete();
                 writer.Close();
             }
             catch (Exception e)
