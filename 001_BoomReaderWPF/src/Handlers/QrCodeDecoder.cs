@@ -79,7 +79,7 @@ namespace BoomReaderWPF.Handlers
                             // gives Uid "123".
                             newCode.Uid = newCodeString.Substring(1, end-1);
                             newCodeString = newCodeString.Substring(end + 1);
-                            pos = code.Length - newCodeString.Length;
+                            pos += end;
                             break;
                         }
                     case 20:
@@ -88,7 +88,7 @@ namespace BoomReaderWPF.Handlers
                             int end = newCodeString.IndexOf("@");
                             newCode.Quantity = newCodeString.Substring(0, end);
                             newCodeString = newCodeString.Substring(end + 1);
-                            pos = code.Length - newCodeString.Length;
+                            pos += end + 1;
                             break;
                         }
                     case 90:
@@ -97,7 +97,7 @@ namespace BoomReaderWPF.Handlers
                             int end = newCodeString.IndexOf("@");
                             newCode.CountryProductSite = newCodeString.Substring(0, end);
                             newCodeString = newCodeString.Substring(end + 1);
-                            pos = code.Length - newCodeString.Length;
+                            pos += end + 1;
                             break;
                         }
                     default:
