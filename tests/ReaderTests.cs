@@ -1,9 +1,11 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using BoomReaderWPF;
 using BoomReaderWPF.Handlers;
 using BoomReaderWPF.Handlers.Dao;
 using BoomReaderWPF.Model;
+using Npgsql;
 using Xunit;
 
 namespace BoomTests
@@ -27,6 +29,12 @@ namespace BoomTests
     </Unit>
   </Units>
 </Shipment>";
+
+        const string DeepShipment = @"<Shipment><Sender><Name>Explosia a.s.</Name></Sender>
+  <SummaryItems><SummaryItem PSN=""PSN1"" SID=""S1""><ProducerProductName>Semtex</ProducerProductName></SummaryItem></SummaryItems>
+  <Units><Unit UID=""PAL1""><ItemQuantity>1</ItemQuantity><Units><Unit UID=""BOX1""><ItemQuantity>1</ItemQuantity><Units>
+    <Unit UID=""PACK1""><ItemQuantity>2</ItemQuantity><Items><Item UID=""I1"" SID=""S1""/><Item UID=""I2"" SID=""S1""/></Items></Unit>
+  </Units></Unit></Units></Unit></Units></Shipment>";
 
         const string StoredItems = @"SELECT string_agg(concat_ws(':', ""Code"", ""Parent_Code"", ""Warehouse_ID""), ' ' ORDER BY ""Code"") FROM ""Items""";
         const string StoredMoves = @"SELECT string_agg(concat_ws(':', ""Item_Code"", ""Action_ID"", ""User_ID""), ' ' ORDER BY ""Item_Code"") FROM ""Moves""";
@@ -69,6 +77,46 @@ namespace BoomTests
             Assert.Equal("BOX1:1:1 BOX2:1:1 I1:1:1 I2:1:1 I3:1:1 PAL1:1:1", Database.Scalar(StoredMoves));
             Assert.Empty(import.Items);
             Assert.True(import.UpperVisible);
+        }
+
+        [Fact]
+        public void AShipmentThreeUnitsDeepIsStoredWholeLessTheNodesDeletedFromItsTree()
+        {
+            XmlLoaderModelView import = Load(DeepShipment);
+            // The delete button of a tree row hands its code to findItem.
+            typeof(XmlLoaderModelView).GetMethod("findItem", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(import, new object[] { "I2" });
+
+            import.SaveDataCommand.Execute(null);
+
+            Assert.Equal("BOX1:PAL1:2 I1:PACK1:2 PACK1:BOX1:2 PAL1:2", Database.Scalar(StoredItems));
+            Assert.Equal(0L, Database.Scalar(@"SELECT count(*) FROM ""Items"" WHERE ""Exlosive_ID"" <> 1"));
+            Assert.Equal(4L, Database.Scalar(@"SELECT count(*) FROM ""Moves"""));
+        }
+
+        [Fact]
+        public void ImportingAStoredCodeFailsWithNoMovesAndKeepsTheTree()
+        {
+            Database.Execute(@"INSERT INTO ""Items"" (""Code"", ""Exlosive_ID"") VALUES ('I3', 1)");
+            XmlLoaderModelView import = Load(Shipment);
+
+            Assert.Throws<PostgresException>(() => import.SaveDataCommand.Execute(null));
+
+            Assert.Equal(0L, Database.Scalar(@"SELECT count(*) FROM ""Moves"""));
+            Assert.Single(import.Items);
+            // The shared connection is free again, after the failed COPY and after a listing.
+            Assert.Single(new ManufacturesDao().getAllManufactures());
+            Assert.Single(new ManufacturesDao().getAllManufactures());
+        }
+
+        static XmlLoaderModelView Load(string shipment)
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, shipment);
+            XmlLoaderModelView import = new XmlLoaderModelView { Logged_User = new User { Id = 1 } };
+            import.HandleDrop(file);
+            import.SourceSelectedId = 1;
+            import.DestinationSelectedId = 2;
+            return import;
         }
 
         [Fact]
@@ -135,6 +183,11 @@ namespace BoomTests
 
             MoveTable move = Assert.Single(viewer.Moves);
             Assert.Equal("Presun A-B Sklad A Sklad B Jan Novak", string.Join(" ", move.Action_Name, move.Source, move.Destination, move.User));
+
+            // Another store replaces the grid's rows, and the grid then clears its selection.
+            viewer.StoragesSelectedId = 1;
+            viewer.SelectedTableItem = null;
+            Assert.Empty(viewer.Moves);
         }
     }
 }

@@ -22,11 +22,11 @@ namespace BoomReaderWPF
         {
             List<Manufacture> list = new List<Manufacture>();
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectAll);
-            // This reader is not closed here, unlike the one in getManufactureById.
             while (dr.Read())
             {
                 list.Add(parseManufature(dr));
             }
+            dr.Close();
 
             return list;
         }
@@ -34,10 +34,13 @@ namespace BoomReaderWPF
         public Manufacture getManufactureById(int id)
         {
             List<Tuple<String, object>> par = new List<Tuple<string, object>>() { new Tuple<String, object>("@param", id) };
-            // If no row matches, Read returns false and parsing the current row throws.
+            // If no row matches, Read returns false and null is returned.
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectById, par);
-            dr.Read();
-            Manufacture at = parseManufature(dr);
+            Manufacture at = null;
+            if (dr.Read())
+            {
+                at = parseManufature(dr);
+            }
             dr.Close();
             return at;
         }

@@ -66,7 +66,7 @@ namespace BoomReaderWPF
             {
                 _SelectedTableItem = value;
                 // A selection change that clears the grid can set this to null, and
-                // populateMovesTable reads Code from it without a check.
+                // populateMovesTable then empties the moves.
                 populateMovesTable();
                 NotifyPropertyChanged();
             }
@@ -76,7 +76,7 @@ namespace BoomReaderWPF
         {
             // Replaces the whole collection rather than refilling it, so the setter raises
             // PropertyChanged and the bound grid rebinds.
-            Moves = new ObservableCollection<MoveTable>(_moveDao.GetTableMovesByCode(_SelectedTableItem.Code));
+            Moves = _SelectedTableItem == null ? new ObservableCollection<MoveTable>() : new ObservableCollection<MoveTable>(_moveDao.GetTableMovesByCode(_SelectedTableItem.Code));
         }
 
         private void populateItemDataGrid()
@@ -148,6 +148,7 @@ namespace BoomReaderWPF
         {
             _Items = new ObservableCollection<Item>();
             _Moves = new ObservableCollection<MoveTable>();
+            _TableItems = new ObservableCollection<TableItem>();
             _Storages = new ObservableCollection<Warehouse>(
                 _warehouseDao.getAllWarehouses());
             PrintComand = new RelayCommand(printer_Click);
@@ -162,8 +163,7 @@ namespace BoomReaderWPF
             int N = 0;
             List<Tuple<string, string, string>> list = new List<Tuple<string, string, string>>();
            
-            // TableItems stays null until a store is selected, so this loop needs a store chosen
-            // first.
+            // TableItems stays empty until a store is selected.
             foreach (TableItem item in TableItems)
             {
                 // Every row gets the same print date, formatted day.month.year with no leading

@@ -350,9 +350,10 @@ namespace BoomReaderWPF
             {
                 ExplosiveTree expl = _Items[i];
                 if (expl.Name.Equals(Code)) { 
-                    // Removing during the index loop shifts later nodes down, so the node after a
-                    // match is not checked.
+                    // Removing during the index loop shifts later nodes down, so the index steps
+                    // back to check the node after a match.
                     _Items.Remove(expl);
+                    i--;
                 }
                 findIteminChild(expl.Children, Code);
             }
@@ -368,7 +369,11 @@ namespace BoomReaderWPF
                 // even after it has been taken out.
                 ExplosiveTree item = children.ElementAt(i);
                 if (item.Name.Equals(Code)) {
+                    // The item leaves its parent's Items too, since the saved list is built from
+                    // them.
                     children.Remove(item);
+                    (item.Data as Item).Parent.Items.Remove(item.Data as Item);
+                    i--;
                 }
                 findIteminChild(item.Children, Code);
             }

@@ -92,6 +92,12 @@ namespace BoomReaderWPF
             {
                 _topItems.Add(it);
             }
+            else
+            {
+                it.ParentCode = parent.Code;
+                it.Parent = parent;
+                parent.Items.Add(it);
+            }
             XmlNode items = unit.SelectSingleNode("Items");
             // A unit with no Items element has to contain Units, otherwise units is null and the
             // loop throws.
@@ -105,12 +111,6 @@ namespace BoomReaderWPF
             }
             else
             {
-                if (parent != null)
-                {
-                    it.ParentCode = parent.Code;
-                    it.Parent = parent;
-                    parent.Items.Add(it);
-                }
                 foreach (XmlNode itm in items.ChildNodes)
                 {
                     Item newItem = new Item();
@@ -127,7 +127,8 @@ namespace BoomReaderWPF
                 }
 
                 // Takes the first item's explosive for this unit and all its parent units.
-                setExploseveIDtoItem(it.Items[0]);
+                if (it.Items.Count > 0)
+                    setExploseveIDtoItem(it.Items[0]);
             }
 
 

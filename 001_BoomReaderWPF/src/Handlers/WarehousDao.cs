@@ -39,9 +39,11 @@ namespace BoomReaderWPF.Handlers
             List<Tuple<string, object>> parameters = new List<Tuple<string, object>>();
             parameters.Add(new Tuple<string, object>("@param", id));
             NpgsqlDataReader reader = _dtbMaster.getDataReader(selectByID, parameters);
-            // The id must exist. With no row, reading the columns in parseWarehouse throws.
-            reader.Read();
-            warehouse = parseWarehouse(reader);
+            // Null is returned when the id has no row.
+            if (reader.Read())
+            {
+                warehouse = parseWarehouse(reader);
+            }
             reader.Close();
             return warehouse;
         }

@@ -277,14 +277,15 @@ namespace BoomReaderWPF.Handlers.Dao
             try
             {
                 // Complete commits the COPY; Close without it rolls the rows back. An error raised
-                // here is written to the console and not rethrown. Errors raised while writing
-                // rows propagate to the caller.
+                // here is written to the console and rethrown. Errors raised while writing rows
+                // propagate to the caller too.
                 writer.Complete();
                 writer.Close();
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.GetBaseException());
+                throw;
             }
         }
 

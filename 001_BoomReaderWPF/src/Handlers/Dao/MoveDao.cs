@@ -42,14 +42,15 @@ namespace BoomReaderWPF.Handlers.Dao
 
         public Move GetLatestMoveByCode(string code)
         {
-            Move item;
+            Move item = null;
             List<Tuple<string, object>> parameters = new List<Tuple<string, object>>();
             parameters.Add(new Tuple<string, object>("@param", code));
             NpgsqlDataReader reader = _dtbMaster.getDataReader(getLatestMoveByCode, parameters);
-            // At least one move must exist for the code. With no row, reading the columns in
-            // parseMove throws.
-            reader.Read();
-            item = parseMove(reader);
+            // Null is returned when the code has no move.
+            if (reader.Read())
+            {
+                item = parseMove(reader);
+            }
             reader.Close();
             return item;
         }
@@ -97,14 +98,15 @@ namespace BoomReaderWPF.Handlers.Dao
         }
 
         /// <summary>
-        /// Any exception from starting, writing or closing the COPY is written to the console and
-        /// not rethrown, so the caller gets no signal that the batch failed.
+        /// Any exception from starting, writing or closing the COPY is written to the console, the
+        /// COPY is closed, and the exception is rethrown to the caller.
         /// </summary>
         public void insertBatch(List<Move> items)
         {
+            NpgsqlBinaryImporter writer = null;
             try
             {
-                var writer = _dtbMaster.BatchWrite(writeBatch);
+                writer = _dtbMaster.BatchWrite(writeBatch);
                 foreach (var item in items)
                 {
                     writer.StartRow();
@@ -122,6 +124,8 @@ namespace BoomReaderWPF.Handlers.Dao
             catch (Exception e)
             {
                 Console.WriteLine(e.GetBaseException());
+                writer?.Close();
+                throw;
             }
         }
         /// <summary>
