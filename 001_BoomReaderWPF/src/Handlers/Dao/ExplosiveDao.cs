@@ -18,15 +18,18 @@ namespace BoomReaderWPF.Handlers.Dao
         }
 
         /// <summary>
-        /// At least one row must match. With none, reading the columns throws.
+        /// Null is returned when no row matches.
         /// </summary>
         public Explosive getByName(string name)
         {
+            Explosive explosive = null;
             List<Tuple<string, object>> parameters = new List<Tuple<string, object>>();
             parameters.Add(new Tuple<string, object>("@param", name));
             NpgsqlDataReader reader = _dtbMaster.getDataReader(selectByName, parameters);
-            reader.Read();
-            Explosive explosive = parseExplosive(reader);
+            if (reader.Read())
+            {
+                explosive = parseExplosive(reader);
+            }
             reader.Close();
             return explosive;
         }
