@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using BoomService;
 using Newtonsoft.Json.Linq;
+using Npgsql;
 using Xunit;
 
 namespace BoomTests
@@ -82,7 +83,61 @@ namespace BoomTests
 
             synchonizator.SyncMoves();
 
-            Assert.Equal("2026-12-06 00:00:00 P1 2 1", Database.Scalar(@"SELECT concat_ws(' ', ""Date"", ""Item_Code"", ""Action_ID"", ""User_ID"") FROM ""Moves"" WHERE ""ID"" = 2"));
+            Assert.Equal("2026-12-06 08:30:00 P1 2 1", Database.Scalar(@"SELECT concat_ws(' ', ""Date"", ""Item_Code"", ""Action_ID"", ""User_ID"") FROM ""Moves"" WHERE ""ID"" = 2"));
+        }
+
+        [Fact]
+        public void WhatOnlyOneSideHasIsCopiedToTheOther()
+        {
+            Database.Execute(@"INSERT INTO ""Moves"" (""Date"", ""Item_Code"", ""Action_ID"", ""User_ID"") VALUES ('2026-12-05 10:00:00', 'S1', 1, 1)");
+            webService.Post("services.items", @"{""code"":""S1"",""inserted"":""2026-12-02"",""quantity"":3,""exlosiveID"":{""id"":1},""warehouseID"":{""id"":2},""parentCode"":null}");
+
+            synchonizator.SyncItems();
+            synchonizator.SyncMoves();
+
+            Assert.Equal(1L, Database.Scalar(@"SELECT count(*) FROM ""Items"""));
+            Assert.Equal("S1", (string)Assert.Single(webService.News("services.moves"))["itemCode"]["code"]);
+        }
+
+        [Fact]
+        public void AMovePostedOnceIsNotPostedAgainWhateverItsTimeOfDay()
+        {
+            Database.Execute(@"INSERT INTO ""Items"" VALUES ('P1', NULL, NULL, 1, 1, NULL, 1, '2026-12-01');
+                INSERT INTO ""Moves"" (""Date"", ""Item_Code"", ""Action_ID"", ""User_ID"") VALUES ('2026-12-05 10:00:00.5', 'P1', 1, 1)");
+            webService.Post("services.moves", @"{""date"":""2026-12-01T00:00:00""}");
+
+            synchonizator.SyncMoves();
+            synchonizator.SyncMoves();
+
+            Assert.Single(webService.News("services.moves"));
+        }
+
+        [Fact]
+        public void AServerItemThatIsStoredAlreadyFailsTheSync()
+        {
+            Database.Execute(@"INSERT INTO ""Items"" VALUES ('S1', NULL, NULL, 1, 1, NULL, 1, '2026-12-01')");
+            webService.Post("services.items", @"{""code"":""S1"",""inserted"":""2026-12-02"",""quantity"":3,""exlosiveID"":{""id"":1},""warehouseID"":{""id"":2},""parentCode"":null}");
+
+            Assert.Throws<PostgresException>(() => synchonizator.SyncItems());
+        }
+
+        [Theory]
+        [InlineData(@"UPDATE ""Items"" SET ""Warehouse_ID"" = NULL")]
+        [InlineData(@"DELETE FROM ""Roles""")]
+        [InlineData(@"DELETE FROM ""Explosives""")]
+        [InlineData(@"DELETE FROM ""Manufactures""")]
+        [InlineData(@"DELETE FROM ""Users""")]
+        public void AMoveWithARowMissingFailsTheSyncAndLeavesTheConnectionFree(string missing)
+        {
+            Database.Execute(@"INSERT INTO ""Items"" VALUES ('P1', NULL, NULL, 1, 1, NULL, 1, '2026-12-01');
+                INSERT INTO ""Moves"" (""Date"", ""Item_Code"", ""Action_ID"", ""User_ID"") VALUES ('2026-12-05 10:00:00', 'P1', 1, 1);" + missing);
+            webService.Post("services.moves", @"{""date"":""2026-12-01T00:00:00""}");
+
+            Assert.ThrowsAny<Exception>(() => synchonizator.SyncMoves());
+
+            // The connection is free after the failed lookup, and after a listing of the users.
+            new UserDao().getAllRoles();
+            Assert.Single(new MoveDao().getNewsMoves());
         }
 
         [Fact]

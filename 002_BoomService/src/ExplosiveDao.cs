@@ -53,10 +53,12 @@ namespace BoomService {
             List<System.Tuple<string, object>> param = new List<System.Tuple<string, object>>();
             param.Add(new System.Tuple<string, object>("@param", name));
             var rd = _dtbMaster.getDataReader(selectByName, param);
-            // At least one row is expected, and with none the column reads throw. When LIKE
-            // matches several rows, the first one returned is used.
-            rd.Read();
-            Explosive explosiveToReturn = parseExplosive(rd);
+            // Null is returned when no row matches. When LIKE matches several rows, the first one
+            // returned is used.
+            Explosive explosiveToReturn = null;
+            if (rd.Read()) {
+                explosiveToReturn = parseExplosive(rd);
+            }
             rd.Close();
             return explosiveToReturn;
         }
@@ -70,9 +72,11 @@ namespace BoomService {
             List<System.Tuple<string, object>> param = new List<System.Tuple<string, object>>();
             param.Add(new System.Tuple<string, object>("@param", explosiveId));
             var rd = _dtbMaster.getDataReader(selectByID, param);
-            // An id with no row makes parseExplosive throw rather than return null.
-            rd.Read();
-            Explosive explosiveToReturn = parseExplosive(rd);
+            // Null is returned when the id has no row.
+            Explosive explosiveToReturn = null;
+            if (rd.Read()) {
+                explosiveToReturn = parseExplosive(rd);
+            }
             rd.Close();
             return explosiveToReturn;
         }

@@ -282,10 +282,10 @@ namespace BoomService {
             }
             try {
                 // Complete commits the COPY; Close without it rolls the rows back. A failure here
-                // is only logged, so the caller cannot tell whether the rows were stored.
+                // is logged and rethrown to the caller.
                 writer.Complete();
                 writer.Close();
-            } catch (Exception e) { Console.WriteLine(e.GetBaseException()); }
+            } catch (Exception e) { Console.WriteLine(e.GetBaseException()); throw; }
         }
 
         /// <summary>

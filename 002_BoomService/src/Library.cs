@@ -17,6 +17,7 @@ namespace BoomService
             }
             catch
             {
+                if (sw != null) sw.Close();
             }
         }
 
@@ -31,7 +32,9 @@ namespace BoomService
                 sw.Close();
             }
             catch
-            { }
+            {
+                if (sw != null) sw.Close();
+            }
         }
     }
 }

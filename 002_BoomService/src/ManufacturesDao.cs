@@ -35,9 +35,11 @@ namespace BoomService {
             List<Tuple<string, object>> param = new List<Tuple<string, object>>();
             param.Add(new Tuple<string, object>("@param", id));
             var rd = _dtbMaster.getDataReader(selectById, param);
-            // A row is expected, and with none, reading the columns throws.
-            rd.Read();
-            Manufacture manufacture = parseManufature(rd);
+            // Null is returned when the id has no row.
+            Manufacture manufacture = null;
+            if (rd.Read()) {
+                manufacture = parseManufature(rd);
+            }
             rd.Close();
             return manufacture;
         }

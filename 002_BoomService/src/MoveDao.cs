@@ -44,9 +44,11 @@ namespace BoomService {
             List<System.Tuple<string, object>> param = new List<System.Tuple<string, object>>();
             param.Add(new System.Tuple<string, object>("@param", code));
             var dr = _dtbMaster.getDataReader(getLatestMoveByCode, param);
-            // A row is expected, and an item with no moves makes parseMove throw.
-            dr.Read();
-            Move mToReturn = parseMove(dr);
+            // Null is returned for an item with no moves.
+            Move mToReturn = null;
+            if (dr.Read()) {
+                mToReturn = parseMove(dr);
+            }
             dr.Close();
             return mToReturn;
         }
@@ -73,10 +75,11 @@ namespace BoomService {
         /// </summary>
         /// <param name="items">Lista ruchów do wpisania</param>
         public void insertBatch(List<Move> items) {
+            NpgsqlBinaryImporter writer = null;
             try {
-                // Any exception, including a null writer, is only logged. Complete is then never
-                // reached, so the COPY is not committed.
-                var writer = _dtbMaster.BatchWrite(writeBatch);
+                // Any exception, including a null writer, is logged and rethrown after the COPY is
+                // closed, so the COPY is not committed.
+                writer = _dtbMaster.BatchWrite(writeBatch);
                 foreach (Move item in items) {
                     writer.StartRow();
                     // The order must match the COPY column list. Date goes in as Timestamp, while
@@ -88,7 +91,7 @@ namespace BoomService {
                 }
                 writer.Complete();
                 writer.Close();
-            } catch (Exception e) { Console.WriteLine(e.GetBaseException()); }
+            } catch (Exception e) { Console.WriteLine(e.GetBaseException()); writer?.Close(); throw; }
         }
 
 

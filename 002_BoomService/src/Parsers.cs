@@ -116,8 +116,10 @@ namespace BoomService
             int month = int.Parse(str.Substring(0, str.IndexOf("-")));
             str = str.Substring(str.IndexOf("-") + 1);
             int day = int.Parse(str.Substring(0, str.IndexOf("T")));
+            str = str.Substring(str.IndexOf("T") + 1);
 
-            DateTime result = new DateTime(year, month, day);
+            // The time of day is kept to the second.
+            DateTime result = new DateTime(year, month, day).Add(TimeSpan.Parse(str.Substring(0, 8)));
 
             return result;
         }

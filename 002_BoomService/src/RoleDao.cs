@@ -25,19 +25,22 @@ namespace BoomService
                 result.Add(parseRole(dr));
             }
 
+            dr.Close();
+
             return result;
         }
 
         public Role getByID(int id)
         {
-            Role result;
+            Role result = null;
             List<Tuple<string, object>> paramms = new List<Tuple<string, object>>();
             paramms.Add(new Tuple<string, object>("@param", id));
 
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectById, paramms);
-            dr.Read();
-
-            result = parseRole(dr);
+            if (dr.Read())
+            {
+                result = parseRole(dr);
+            }
             dr.Close();
 
             return result;

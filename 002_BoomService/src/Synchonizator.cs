@@ -17,8 +17,9 @@ namespace BoomService
             List<WebItem> webItems = JsonConvert.DeserializeObject<List<WebItem>>(json);
             ItemDao _itemDao = new ItemDao();
             List<Item> itemList = _itemDao.getNewsItems();
-            Item newestItem = itemList[0];
-            DateTime newestWebItem = Parsers.ParseTime(webItems[0].Inserted);
+            // A side with no items yet, as on the first run, counts as the oldest.
+            Item newestItem = itemList.Count > 0 ? itemList[0] : new Item();
+            DateTime newestWebItem = webItems.Count > 0 ? Parsers.ParseTime(webItems[0].Inserted) : default(DateTime);
             Parsers parsers = new Parsers();
 
             if (newestItem.Inserted_date > newestWebItem)
@@ -52,11 +53,14 @@ namespace BoomService
             List<WebMoves> webMoves = JsonConvert.DeserializeObject<List<WebMoves>>(json);
             MoveDao _moveDao = new MoveDao();
             List<Move> moves = _moveDao.getNewsMoves();
-            Move newestItem = moves[0];
-            DateTime newestWebItem = Parsers.ParseTime(webMoves[0].Date);
+            // A side with no moves yet counts as the oldest. Moves are posted in whole seconds, so
+            // the local date is compared without its fraction.
+            Move newestItem = moves.Count > 0 ? moves[0] : new Move();
+            DateTime newestMove = newestItem.Date.AddTicks(-(newestItem.Date.Ticks % TimeSpan.TicksPerSecond));
+            DateTime newestWebItem = webMoves.Count > 0 ? Parsers.ParseTime(webMoves[0].Date) : default(DateTime);
             Parsers parsers = new Parsers();
 
-            if (newestItem.Date > newestWebItem)
+            if (newestMove > newestWebItem)
             {
                 List<WebMoves> email = parsers.parseWebMoves(moves);
                 foreach (WebMoves item in email)
@@ -69,7 +73,7 @@ namespace BoomService
                     client.MakeRequest();
                 }
             }
-            else if (newestItem.Date < newestWebItem)
+            else if (newestMove < newestWebItem)
             {
                 List<Move> newItems = parsers.parseMoves(webMoves);
                 _moveDao.insertBatch(newItems);

@@ -39,8 +39,10 @@ namespace BoomService
             paramms.Add(new Tuple<string, object>("@param", id));
 
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectByID, paramms);
-            dr.Read();
-            result = parseWarehouse(dr);
+            if (dr.Read())
+            {
+                result = parseWarehouse(dr);
+            }
 
             dr.Close();
 
