@@ -54,11 +54,7 @@ namespace BoomTests
         [Fact]
         public void ImportedShipmentIsStoredUnderItsParentsInTheDestinationWithOneMoveEach()
         {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, Shipment);
-            XmlLoaderModelView import = new XmlLoaderModelView();
-
-            import.HandleDrop(file);
+            XmlLoaderModelView import = Load(Shipment);
 
             Assert.False(import.UpperVisible);
             Assert.Equal("Explosia a.s. Pardubice ", import.SenderInfo);
@@ -66,11 +62,8 @@ namespace BoomTests
             Assert.Equal("PAL1", pallet.Name);
             Assert.Equal(new[] { "BOX1", "BOX2" }, pallet.Children.Select(c => c.Name));
             Assert.Equal(new[] { "I1", "I2" }, pallet.Children[0].Children.Select(c => c.Name));
-
-            import.SourceSelectedId = 1;
             Assert.Equal("Sklad B", Assert.Single(import.DestinationItems).Name);
-            import.DestinationSelectedId = 2;
-            import.Logged_User = new User { Id = 1 };
+
             import.SaveDataCommand.Execute(null);
 
             Assert.Equal("BOX1:PAL1:2 BOX2:PAL1:2 I1:BOX1:2 I2:BOX1:2 I3:BOX2:2 PAL1:2", Database.Scalar(StoredItems));
