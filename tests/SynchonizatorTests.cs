@@ -136,7 +136,7 @@ namespace BoomTests
             Assert.ThrowsAny<Exception>(() => synchonizator.SyncMoves());
 
             // The connection is free after the failed lookup, and after a listing of the users.
-            new UserDao().getAllRoles();
+            new UserDao().getAllUsers();
             Assert.Single(new MoveDao().getNewsMoves());
         }
 

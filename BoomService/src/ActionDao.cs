@@ -42,13 +42,13 @@ namespace BoomService {
         /// </summary>
         /// <returns>Zwraca listę wszystkich akcji</returns>
         public List<Action> getAllActions() {
-            List<Action> roleL = new List<Action>();
+            List<Action> actions = new List<Action>();
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectAll);
             while (dr.Read()) {
-                roleL.Add(parseAction(dr));
+                actions.Add(parseAction(dr));
             }
             dr.Close();
-            return roleL;
+            return actions;
         }
 
         /// <summary>
@@ -79,15 +79,15 @@ namespace BoomService {
         /// <param name="id">Id magazynu będącego źródłem akcji</param>
         /// <returns>Lista akcji, które mają podane źródło</returns>
         public List<Action> getActionsBySource(int id) {
-            List<Action> roleL = new List<Action>();
+            List<Action> actions = new List<Action>();
             List<System.Tuple<string, object>> param = new List<System.Tuple<string, object>>();
             param.Add(new System.Tuple<string, object>("@param", id));
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectBySource, param);
             while (dr.Read()) {
-                roleL.Add(parseAction(dr));
+                actions.Add(parseAction(dr));
             }
             dr.Close();
-            return roleL;
+            return actions;
         }
 
         /// <summary>
@@ -95,12 +95,12 @@ namespace BoomService {
         /// columns are reordered, or any of them holds NULL, the casts throw.
         /// </summary>
         private Action parseAction(NpgsqlDataReader dr) {
-            Action roleToParse = new Action();
-            roleToParse.ID = (int)dr[0];
-            roleToParse.Name = (string)dr[1];
-            roleToParse.Source_ID = (int)dr[2];
-            roleToParse.Destination_ID = (int)dr[3];
-            return roleToParse;
+            Action action = new Action();
+            action.ID = (int)dr[0];
+            action.Name = (string)dr[1];
+            action.Source_ID = (int)dr[2];
+            action.Destination_ID = (int)dr[3];
+            return action;
         }
     }
 }

@@ -35,13 +35,13 @@ namespace BoomService {
         /// name makes the cast throw.
         /// </summary>
         private Explosive parseExplosive(Npgsql.NpgsqlDataReader dr) {
-            Explosive explosiveToRetrun = new Explosive();
-            explosiveToRetrun.ID = (int)dr[0];
-            explosiveToRetrun.Name = (string)dr[1];
-            explosiveToRetrun.Description = (string)dr[2];
-            explosiveToRetrun.Demountable = (bool)dr[3];
-            explosiveToRetrun.ManufactureID = (int)dr[5];
-            return explosiveToRetrun;
+            Explosive explosiveToReturn = new Explosive();
+            explosiveToReturn.ID = (int)dr[0];
+            explosiveToReturn.Name = (string)dr[1];
+            explosiveToReturn.Description = (string)dr[2];
+            explosiveToReturn.Demountable = (bool)dr[3];
+            explosiveToReturn.ManufactureID = (int)dr[5];
+            return explosiveToReturn;
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace BoomService {
         /// Top-level items are those without a parent code.
         /// </summary>
         readonly string selectAllParents = @"SELECT * FROM ""Items"" WHERE ""Parent_Code"" IS NULL";
-        readonly string selectByParentID = @"SELECT * FROM ""Items"" WHERE ""Parent_Code"" = @param";
+        readonly string selectByParentCode = @"SELECT * FROM ""Items"" WHERE ""Parent_Code"" = @param";
         readonly string writeBatch = @"COPY ""Items"" (""Code"", ""Expiration_date"", ""Status"", ""Quantity"", ""Exlosive_ID"", ""Parent_Code"", ""Warehouse_ID"", ""Inserted"") FROM STDIN (FORMAT BINARY)";
         readonly string selectByCode = @"SELECT * FROM ""Items"" WHERE ""Code"" = @param";
         /// <summary>
@@ -150,14 +150,14 @@ namespace BoomService {
 
 
             for (int i = 0; i < newItems.Count; i++) {
-                oldItems.Add(newItems[i].Code, GetItemByItem(newItems[i].Code));
+                oldItems.Add(newItems[i].Code, GetItemByCode(newItems[i].Code));
             }
             foreach (Item new_item in newItems) {
                 Item old_item = oldItems[new_item.Code];
                 // Equals compares only Code and ParentCode. The first difference hands the whole
-                // list to UpdateBonds2 once.
+                // list to RemoveBonds once.
                 if (!old_item.Equals(new_item)) {
-                    UpdateBonds2(newItems, oldItems);
+                    RemoveBonds(newItems, oldItems);
                     return;
                 }
             }
@@ -168,7 +168,7 @@ namespace BoomService {
         /// </summary>
         /// <param name="newItems">Lista nowych Itemów</param>
         /// <param name="oldItems">Słownik starych Itemów</param>
-        private void UpdateBonds2(List<Item> newItems, Dictionary<string, Item> oldItems) {
+        private void RemoveBonds(List<Item> newItems, Dictionary<string, Item> oldItems) {
 
             foreach (Item new_item in newItems) {
 
@@ -185,8 +185,6 @@ namespace BoomService {
                         while (dr.Read()) { }
                         dr.Close();
                     }
-                    List<System.Tuple<string, object>> param2 = new List<System.Tuple<string, object>>();
-                    param2.Add(new System.Tuple<string, object>("@param", parent_code));
                     // This detaches all children of the former parent, not only new_item.
                     NpgsqlDataReader dr2 = _dtbMaster.getDataReader(updateDestroyParet, param);
                     if (dr2 != null) {
@@ -203,22 +201,21 @@ namespace BoomService {
         /// </summary>
         /// <param name="code">Kod szukanego Itemu</param>
         /// <returns>Item o danym kodzie</returns>
-        public Item GetItemByItem(string code) {
+        public Item GetItemByCode(string code) {
             List<System.Tuple<string, object>> param = new List<System.Tuple<string, object>>();
             param.Add(new System.Tuple<string, object>("@param", code));
-            Item item = null;
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectByCode, param);
             if (dr != null) {
                 // The first matching row is returned. Null is returned when there is no match or
                 // no reader.
                 while (dr.Read()) {
-                    Item item2 = parseItem(dr);
+                    Item item = parseItem(dr);
                     dr.Close();
-                    return item2;
+                    return item;
                 }
                 dr.Close();
             }
-            return item;
+            return null;
         }
 
         /// <summary>
@@ -231,7 +228,7 @@ namespace BoomService {
             List<System.Tuple<string, object>> param = new List<System.Tuple<string, object>>();
             param.Add(new System.Tuple<string, object>("@param", parent.Code));
             // Recurses once per child level. A cycle in Parent_Code would recurse without end.
-            NpgsqlDataReader dr = _dtbMaster.getDataReader(selectByParentID, param);
+            NpgsqlDataReader dr = _dtbMaster.getDataReader(selectByParentCode, param);
             if (dr != null) {
                 while (dr.Read()) {
                     Item child = parseItem(dr);

@@ -6,7 +6,7 @@ namespace BoomService
     class Parsers
     {
         WarehousDao wdao = new WarehousDao();
-        RoleDao roloDao = new RoleDao();
+        RoleDao roleDao = new RoleDao();
         ExplosiveDao explosiveDao = new ExplosiveDao();
         ManufacturesDao manufacturesDao = new ManufacturesDao();
         ItemDao _itemDao = new ItemDao();
@@ -19,7 +19,7 @@ namespace BoomService
 
             foreach(Item item in items)
             {
-                webItems.Add(parWebItem(item));
+                webItems.Add(parseWebItem(item));
             }
 
             return webItems;
@@ -37,7 +37,7 @@ namespace BoomService
             return webMoves;
         }
 
-        private WebItem parWebItem(Item item)
+        private WebItem parseWebItem(Item item)
         {
             WebItem webItem = new WebItem();
 
@@ -58,7 +58,7 @@ namespace BoomService
             webItem.WebExpExlosive.WebManufacture.Psn = manufacture.PSN;
             if (item.ParentCode != null)
             {
-                webItem.ParentCode = parWebItem(_itemDao.GetItemByItem(item.ParentCode));
+                webItem.ParentCode = parseWebItem(_itemDao.GetItemByCode(item.ParentCode));
             }
             else
             {
@@ -75,7 +75,7 @@ namespace BoomService
             warehouse.Id = wh.ID;
             warehouse.Name = wh.Name;
             warehouse.WebRole = new WebRole();
-            Role role = roloDao.getByID(wh.Role_ID);
+            Role role = roleDao.getByID(wh.Role_ID);
             warehouse.WebRole.Id = role.ID;
             warehouse.WebRole.Name = role.Name;
             warehouse.WebRole.Description = role.Description;
@@ -89,7 +89,7 @@ namespace BoomService
 
             webMove.Id = move.ID;
             webMove.Date = move.Date.ToString();
-            webMove.ItemCode = parWebItem(_itemDao.GetItemByItem(move.ItemCode));
+            webMove.ItemCode = parseWebItem(_itemDao.GetItemByCode(move.ItemCode));
             webMove.UserID = new WebUser();
             User user = userDao.getByID(move.User_ID);
             webMove.UserID.Id = user.Id;
@@ -108,9 +108,9 @@ namespace BoomService
             return webMove;
         }
 
-        public static DateTime ParseTime(string webItems)
+        public static DateTime ParseTime(string time)
         {
-            string str = webItems;
+            string str = time;
             int year = int.Parse(str.Substring(0, str.IndexOf("-")));
             str = str.Substring(str.IndexOf("-") + 1);
             int month = int.Parse(str.Substring(0, str.IndexOf("-")));

@@ -24,8 +24,8 @@ namespace BoomService
 
             if (newestItem.Inserted_date > newestWebItem)
             {
-                List<WebItem> email = parsers.parseWebItems(itemList);
-                foreach (WebItem item in email)
+                List<WebItem> itemsToPost = parsers.parseWebItems(itemList);
+                foreach (WebItem item in itemsToPost)
                 {
                     client = new RestClient();
                     client.ContentType = "application/json";
@@ -55,15 +55,15 @@ namespace BoomService
             List<Move> moves = _moveDao.getNewsMoves();
             // A side with no moves yet counts as the oldest. Moves are posted in whole seconds, so
             // the local date is compared without its fraction.
-            Move newestItem = moves.Count > 0 ? moves[0] : new Move();
-            DateTime newestMove = newestItem.Date.AddTicks(-(newestItem.Date.Ticks % TimeSpan.TicksPerSecond));
-            DateTime newestWebItem = webMoves.Count > 0 ? Parsers.ParseTime(webMoves[0].Date) : default(DateTime);
+            Move newestLocalMove = moves.Count > 0 ? moves[0] : new Move();
+            DateTime newestMove = newestLocalMove.Date.AddTicks(-(newestLocalMove.Date.Ticks % TimeSpan.TicksPerSecond));
+            DateTime newestWebMove = webMoves.Count > 0 ? Parsers.ParseTime(webMoves[0].Date) : default(DateTime);
             Parsers parsers = new Parsers();
 
-            if (newestMove > newestWebItem)
+            if (newestMove > newestWebMove)
             {
-                List<WebMoves> email = parsers.parseWebMoves(moves);
-                foreach (WebMoves item in email)
+                List<WebMoves> movesToPost = parsers.parseWebMoves(moves);
+                foreach (WebMoves item in movesToPost)
                 {
                     client = new RestClient();
                     client.ContentType = "application/json";
@@ -73,10 +73,10 @@ namespace BoomService
                     client.MakeRequest();
                 }
             }
-            else if (newestMove < newestWebItem)
+            else if (newestMove < newestWebMove)
             {
-                List<Move> newItems = parsers.parseMoves(webMoves);
-                _moveDao.insertBatch(newItems);
+                List<Move> newMoves = parsers.parseMoves(webMoves);
+                _moveDao.insertBatch(newMoves);
             }
         }
 

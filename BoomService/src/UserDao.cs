@@ -15,14 +15,14 @@ namespace BoomService
             _dtbMaster = DatabaseMaster.getInstance();
         }
 
-        public List<User> getAllRoles()
+        public List<User> getAllUsers()
         {
             List<User> result = new List<User>();
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectAll);
 
             while (dr.Read())
             {
-                result.Add(parseRole(dr));
+                result.Add(parseUser(dr));
             }
 
             dr.Close();
@@ -39,14 +39,14 @@ namespace BoomService
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectById, paramms);
             if (dr.Read())
             {
-                result = parseRole(dr);
+                result = parseUser(dr);
             }
             dr.Close();
 
             return result;
         }
 
-        private User parseRole(NpgsqlDataReader dr)
+        private User parseUser(NpgsqlDataReader dr)
         {
             User user = new User();
 
