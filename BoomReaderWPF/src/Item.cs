@@ -102,18 +102,18 @@ namespace BoomReaderWPF
         {
             // Nested items are added with a tab at the front, but their own lines do not get one,
             // so only the first line of each child is indented.
-            String code = "Item: " + _code + " " + _state + " " + _explosiveID + " parent: " + _parentCode + "\n";
+            String text = "Item: " + _code + " " + _state + " " + _explosiveID + " parent: " + _parentCode + "\n";
             if (_items.Count > 0)
             {
-                code += "childs:\n";
+                text += "childs:\n";
                 foreach (Item it in _items)
                 {
-                    code += "\t" + it;
+                    text += "\t" + it;
                 }
             }
-            code += "\n";
+            text += "\n";
 
-            return code;
+            return text;
         }
     }
 }

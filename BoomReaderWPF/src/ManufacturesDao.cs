@@ -36,25 +36,25 @@ namespace BoomReaderWPF
             List<Tuple<String, object>> par = new List<Tuple<string, object>>() { new Tuple<String, object>("@param", id) };
             // If no row matches, Read returns false and null is returned.
             NpgsqlDataReader dr = _dtbMaster.getDataReader(selectById, par);
-            Manufacture at = null;
+            Manufacture manufacture = null;
             if (dr.Read())
             {
-                at = parseManufature(dr);
+                manufacture = parseManufature(dr);
             }
             dr.Close();
-            return at;
+            return manufacture;
         }
 
         private Manufacture parseManufature(NpgsqlDataReader dr)
         {
-            Manufacture man = new Manufacture
+            Manufacture manufacture = new Manufacture
             {
                 ID = (int)dr[0],
                 Name = (String)dr[2],
                 PSN = (String)dr[1]
             };
 
-            return man;
+            return manufacture;
 
 
 

@@ -134,7 +134,7 @@ namespace BoomReaderWPF
                 Info = "Kód " + Code + " nelze přečíst.";
                 return;
             }
-            Item item = _itemDao.GetItemByItem(qrCode.Uid);
+            Item item = _itemDao.GetItemByCode(qrCode.Uid);
             if (item == null)
             {
                 Info = "Položka " + qrCode.Uid + " není uložena.";

@@ -81,7 +81,7 @@ namespace BoomReaderWPF
 
         private void populateItemDataGrid()
         {
-            TableItems = new ObservableCollection<TableItem>(_itemDao.TableItem(_StoragesSelectedId));
+            TableItems = new ObservableCollection<TableItem>(_itemDao.GetTableItemsByWarehouse(_StoragesSelectedId));
         }
 
         private ObservableCollection<Warehouse> _Storages;
@@ -160,7 +160,6 @@ namespace BoomReaderWPF
         /// </summary>
         private void printer_Click(object sender)
         {
-            int N = 0;
             List<Tuple<string, string, string>> list = new List<Tuple<string, string, string>>();
            
             // TableItems stays empty until a store is selected.
@@ -170,13 +169,12 @@ namespace BoomReaderWPF
                 // zero on the month, e.g. 5.3.2024.
                 list.Add(new Tuple<string, string, string>(item.Code, item.ExplosiveName, DateTime.Now.ToString("dd.M.yyyy")));
             }
-            N = list.Count;
             PrintDialog printDialog = new PrintDialog();
             if (printDialog.ShowDialog() == true)
             {
                 // The printer gets the printable area of the chosen printer, so the page layout
                 // follows the device rather than a fixed paper size.
-                Printer printer = new Printer(N,new Size(printDialog.PrintableAreaWidth,printDialog.PrintableAreaHeight),list);
+                Printer printer = new Printer(list.Count,new Size(printDialog.PrintableAreaWidth,printDialog.PrintableAreaHeight),list);
                 printDialog.PrintDocument(printer, "Skladový výstup");
 
             }

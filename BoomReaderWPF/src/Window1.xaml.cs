@@ -17,11 +17,11 @@ namespace BoomReaderWPF
         /// The user has to be handed to both tab view models here because they record it on every
         /// saved movement.
         /// </summary>
-        public Window1(User tmpUser)
+        public Window1(User user)
         {
             this.InitializeComponent();
-            ((RelocationMovelView)reloc.DataContext).Logged_User = tmpUser;
-            ((XmlLoaderModelView)xmlL.DataContext).Logged_User = tmpUser;
+            ((RelocationMovelView)reloc.DataContext).Logged_User = user;
+            ((XmlLoaderModelView)xmlL.DataContext).Logged_User = user;
         }
 
     }

@@ -19,7 +19,7 @@ namespace BoomReaderWPF
     class XmlLoaderModelView : INotifyPropertyChanged
     {
         private bool _upperVisible;
-        private ActionDao _actionDaoaDao = new ActionDao();
+        private ActionDao _actionDao = new ActionDao();
         private WarehousDao _warehouseDao = new WarehousDao();
         private ItemDao _itemDao = new ItemDao();
         private string _filePath;
@@ -228,7 +228,7 @@ namespace BoomReaderWPF
         {
             // Clears in place, so the bound combo box keeps the same collection instance.
             DestinationItems.Clear();
-            List<Action> actions = _actionDaoaDao.getActionsBySource(id);
+            List<Action> actions = _actionDao.getActionsBySource(id);
             foreach (Action a in actions)
             {
                 // One store per action, so two actions to the same destination give that store
@@ -250,7 +250,7 @@ namespace BoomReaderWPF
             // Expects exactly one action for the chosen source and destination pair; its ID is
             // written to every move.
             Action action =
-                _actionDaoaDao.getActionsBySourceAndDestinatio(SourceSelectedId, DestinationSelectedId);
+                _actionDao.getActionsBySourceAndDestinatio(SourceSelectedId, DestinationSelectedId);
 
             MoveDao moveDao = new MoveDao();
             moveDao.insertBatch(PrepareListMove(items, action.ID));
@@ -345,7 +345,6 @@ namespace BoomReaderWPF
 
         private ExplosiveTree findItem(String Code)
         {
-            ExplosiveTree found = null;
             for (int i = 0;i < _Items.Count; i++)
             {
                 ExplosiveTree expl = _Items[i];
@@ -357,7 +356,7 @@ namespace BoomReaderWPF
                 }
                 findIteminChild(expl.Children, Code);
             }
-            return found;
+            return null;
         }
 
         private ExplosiveTree findIteminChild(ICollection<ExplosiveTree> children, String Code)
@@ -396,9 +395,9 @@ namespace BoomReaderWPF
 
         private void CreateListExplosive(List<Item> topItems)
         {
-           foreach(Item ite in topItems)
+           foreach(Item topItem in topItems)
             {
-                Items.Add(CreateChildExplosiveTree(ite));
+                Items.Add(CreateChildExplosiveTree(topItem));
             }
         }
 

@@ -54,7 +54,6 @@ namespace BoomReaderWPF
             // Summaries come before units, since each unit item looks up its summary by SID.
             parseSummary();
             parseUnits();
-            ManufacturesDao manDao = new ManufacturesDao();
         }
 
         private void parseSender()
@@ -104,9 +103,9 @@ namespace BoomReaderWPF
             if(items == null)
             {
                 XmlNode units = unit.SelectSingleNode("Units");
-                foreach(XmlNode unita in units.ChildNodes)
+                foreach(XmlNode childUnit in units.ChildNodes)
                 {
-                    parseUnit(unita, it);
+                    parseUnit(childUnit, it);
                 }
             }
             else

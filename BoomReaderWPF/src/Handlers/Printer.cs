@@ -18,9 +18,9 @@ namespace BoomReaderWPF.Handlers
         private readonly int _rows;
         private readonly List<Tuple<string, string, string>> _list;
 
-        public Printer(int N, Size pageSize, List<Tuple<string, string, string>> list)
+        public Printer(int rows, Size pageSize, List<Tuple<string, string, string>> list)
         {
-            _rows = N;
+            _rows = rows;
             _list = list;
             PageSize = pageSize;
         }

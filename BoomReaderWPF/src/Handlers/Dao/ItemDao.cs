@@ -12,7 +12,7 @@ namespace BoomReaderWPF.Handlers.Dao
         private DatabaseMaster _dtbMaster;
         private readonly string selectAll = "SELECT * FROM \"Items\"";
         private readonly string selectAllParents = "SELECT * FROM \"Items\" WHERE \"Parent_Code\" IS NULL";
-        private readonly string selectByParentID = "SELECT * FROM \"Items\" WHERE \"Parent_Code\" = @param";
+        private readonly string selectByParentCode = "SELECT * FROM \"Items\" WHERE \"Parent_Code\" = @param";
         private readonly string writeBatch = "COPY \"Items\" (\"Code\", \"Expiration_date\", \"Status\", \"Quantity\", \"Exlosive_ID\", \"Parent_Code\", \"Warehouse_ID\", \"Inserted\") FROM STDIN (FORMAT BINARY)";
         private readonly string selectByCode = "SELECT * FROM \"Items\" WHERE \"Code\" = @param";
         private readonly string selectByPositon = "SELECT * FROM \"Items\" WHERE \"Warehouse_ID\" = @param AND \"Parent_Code\" IS NULL";
@@ -62,7 +62,7 @@ namespace BoomReaderWPF.Handlers.Dao
             return items;
         }
 
-        public List<TableItem> TableItem(int warehouse_id)
+        public List<TableItem> GetTableItemsByWarehouse(int warehouse_id)
         {
             List<TableItem> items = new List<TableItem>();
             List<Tuple<string, object>> parameters = new List<Tuple<string, object>>();
@@ -141,12 +141,12 @@ namespace BoomReaderWPF.Handlers.Dao
         private void UpdateBonds(List<Item> newItems)
         {
             // Codes must be unique in newItems, or Add throws ArgumentException. Each code must
-            // also exist in the database: GetItemByItem returns null otherwise, and Equals below
+            // also exist in the database: GetItemByCode returns null otherwise, and Equals below
             // throws.
             Dictionary<string, Item> oldItems = new Dictionary<string, Item>();
             for (int i = 0; i < newItems.Count; i++)
             {
-                oldItems.Add(newItems[i].Code, GetItemByItem(newItems[i].Code));
+                oldItems.Add(newItems[i].Code, GetItemByCode(newItems[i].Code));
             }
 
             foreach (var item in newItems)
@@ -155,13 +155,13 @@ namespace BoomReaderWPF.Handlers.Dao
                 if (!oldItem.Equals(item))
                 {
                     // One difference is enough to reprocess the whole list.
-                    UpdateBonds2(newItems, oldItems);
+                    RemoveBonds(newItems, oldItems);
                     break;
                 }      
             }
         }
 
-        private void UpdateBonds2(List<Item> newItems, Dictionary<string, Item> oldItems)
+        private void RemoveBonds(List<Item> newItems, Dictionary<string, Item> oldItems)
         {
             foreach (var item in newItems)
             {
@@ -182,8 +182,6 @@ namespace BoomReaderWPF.Handlers.Dao
                         reader.Close();
                     }
 
-                    List<Tuple<string, object>> parameters2 = new List<Tuple<string, object>>();
-                    parameters2.Add(new Tuple<string, object>("@param", code));
                     NpgsqlDataReader reader2 = _dtbMaster.getDataReader(updateDestroyParet, parameters);
                     if (reader2 != null)
                     {
@@ -199,11 +197,10 @@ namespace BoomReaderWPF.Handlers.Dao
         /// <summary>
         /// Returns the first row with this code, or null when there is none.
         /// </summary>
-        public Item GetItemByItem(string code)
+        public Item GetItemByCode(string code)
         {
             List<Tuple<string, object>> parameters = new List<Tuple<string, object>>();
             parameters.Add(new Tuple<string, object>("@param", code));
-            Item item = null;
             NpgsqlDataReader reader = _dtbMaster.getDataReader(selectByCode, parameters);
             if (reader != null)
             {
@@ -216,7 +213,7 @@ namespace BoomReaderWPF.Handlers.Dao
 
                 reader.Close();
             }
-            return item;
+            return null;
         }
 
         /// <summary>
@@ -228,7 +225,7 @@ namespace BoomReaderWPF.Handlers.Dao
             List<Item> childrenList = new List<Item>();
             List<Tuple<string, object>> parameters = new List<Tuple<string, object>>();
             parameters.Add(new Tuple<string, object>("@param", parent.Code));
-            NpgsqlDataReader reader = _dtbMaster.getDataReader(selectByParentID, parameters);
+            NpgsqlDataReader reader = _dtbMaster.getDataReader(selectByParentCode, parameters);
             if (reader != null)
             {
                 while (reader.Read())
